@@ -1,0 +1,32 @@
+using Blaze.Framework;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+namespace Blaze.UI
+{
+    /// <summary>
+    /// Raises DimensionsChanged whenever the RectTransform size changes, so other code can react
+    /// without subclassing.
+    /// </summary>
+    public class UIBehaviourEventListener : UIBehaviour
+    {
+        public UnityEvent DimensionsChanged = new UnityEvent();
+
+        /// <summary>
+        /// Reuses an existing listener on the object instead of adding a second one.
+        /// </summary>
+        public static UIBehaviourEventListener Get(GameObject gameObject)
+        {
+            UIBehaviourEventListener listener = gameObject.GetOrAddComponent<UIBehaviourEventListener>();
+            return listener;
+        }
+        //-------------BELOW calls from UnityEngine---------------
+
+        protected override void OnRectTransformDimensionsChange()
+        {
+            if (DimensionsChanged != null)
+                DimensionsChanged.Invoke();
+        }
+    }
+}
