@@ -53,7 +53,7 @@ namespace UnityEngine.UI
             // reported but not rejected.
             if (layout != null && layout.constraint != GridLayoutGroup.Constraint.FixedColumnCount)
             {
-                Debug.LogError("[LoopHorizontalScrollRect] unsupported GridLayoutGroup constraint");
+                Debug.LogError("[LoopVerticalScrollRect] unsupported GridLayoutGroup constraint");
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Blaze.Async;
 using UnityEngine;
 
 namespace Blaze.Framework.Loaders

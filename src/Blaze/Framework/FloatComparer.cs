@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace Blaze.Framework
+{
+    /// <summary>
+    /// Exact float equality without boxing, for dictionaries keyed by float.
+    /// </summary>
+    public class FloatComparer : IEqualityComparer<float>
+    {
+        public bool Equals(float x, float y)
+        {
+            return x == y;
+        }
+
+        public int GetHashCode(float obj)
+        {
+            return obj.GetHashCode();
+        }
+    }
+}
