@@ -26,7 +26,7 @@ namespace Blaze.Framework
             if (!mInstances.TryGetValue(typeof(T), out instance) || instance == null)
             {
                 var gameObject = new GameObject(typeof(T).Name);
-                Object.DontDestroyOnLoad(gameObject);
+                UnityEngine.Object.DontDestroyOnLoad(gameObject);
                 instance = gameObject.AddComponent<T>();
                 mInstances[typeof(T)] = instance;
             }

@@ -22,18 +22,18 @@ namespace Blaze.Framework.Logging
 
         public void WarningFormat(string format, params object[] args)
         {
-            Debug.LogWarning(mPrefix + format(format, args));
+            Debug.LogWarning(mPrefix + formatMessage(format, args));
         }
 
         public void ErrorFormat(string format, params object[] args)
         {
-            Debug.LogError(mPrefix + format(format, args));
+            Debug.LogError(mPrefix + formatMessage(format, args));
         }
 
         /// <summary>
         /// A message without arguments is written as it is, braces included.
         /// </summary>
-        private static string format(string format, object[] args)
+        private static string formatMessage(string format, object[] args)
         {
             return args.Length == 0 ? format : string.Format(format, args);
         }
