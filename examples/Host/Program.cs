@@ -1,6 +1,7 @@
 // The example host: plays Unity's part for the hall, creating the start's GameObject and stepping frames.
-using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using Fenralia.Hall;
 using UnityEngine;
 
@@ -29,16 +30,10 @@ public static class Program
     }
 
     /// <summary>
-    /// The src folder above this program, which holds Resources and StreamingAssets.
+    /// The src folder of this checkout, which holds Resources and StreamingAssets.
     /// </summary>
     public static string FindSrc()
     {
-        var dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "src", "Game.csproj")))
-        {
-            dir = Path.GetDirectoryName(dir);
-        }
-
-        return Path.Combine(dir, "src");
+        return typeof(Program).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "Src").Value;
     }
 }

@@ -25,15 +25,11 @@ namespace UnityEngine.UI
             mIndices.Clear();
         }
 
-        /// <summary>Adds the vertices and the triangles that index them (indices relative to this stream).</summary>
+        /// <summary>As Unity: the vertices, and the triangle indices taken as they are.</summary>
         public void AddUIVertexStream(List<UIVertex> verts, List<int> indices)
         {
-            var start = mVertices.Count;
             mVertices.AddRange(verts);
-            foreach (var index in indices)
-            {
-                mIndices.Add(start + index);
-            }
+            mIndices.AddRange(indices);
         }
     }
 

@@ -202,6 +202,8 @@ namespace UnityEngine
             {
                 EngineHost.Logs.Add(line);
             }
+
+            System.Console.WriteLine(line);
         }
     }
 }

@@ -39,14 +39,14 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Hands on to System.Text.Json with public fields; a missing key leaves its default.</summary>
+    /// <summary>Hands on to System.Text.Json with public fields; a missing key leaves its default; null or empty JSON gives default, as Unity.</summary>
     public static class JsonUtility
     {
         private static readonly JsonSerializerOptions mOptions = new JsonSerializerOptions { IncludeFields = true };
 
         public static T FromJson<T>(string json)
         {
-            return JsonSerializer.Deserialize<T>(json, mOptions);
+            return string.IsNullOrEmpty(json) ? default(T) : JsonSerializer.Deserialize<T>(json, mOptions);
         }
     }
 
