@@ -115,6 +115,7 @@ public class QRScanner : MonoBehaviour
 
             // Decoding continues after a hit, and each later hit overwrites Result.
             Result = result.Text;
+            yield return null;
         }
     }
 

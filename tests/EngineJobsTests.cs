@@ -10,6 +10,7 @@ using IXSAVEX.MahjongGames;
 using Spine;
 using UnityEngine;
 using Xunit;
+using Animation = UnityEngine.Animation;
 using Object = UnityEngine.Object;
 
 /// <summary>The jobs of issue 3 that need only the stand-in engine.</summary>

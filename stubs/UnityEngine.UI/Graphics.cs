@@ -64,7 +64,14 @@ namespace UnityEngine.UI
 
         public virtual Material defaultMaterial
         {
-            get { return sDefaultMaterial ?? (sDefaultMaterial = new Material(Shader.Find("UI/Default"))); }
+            get
+            {
+                if (sDefaultMaterial == null)
+                {
+                    sDefaultMaterial = new Material(Shader.Find("UI/Default"));
+                }
+                return sDefaultMaterial;
+            }
         }
 
         public virtual Material material
