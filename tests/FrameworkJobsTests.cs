@@ -169,8 +169,8 @@ public class FrameworkJobsTests
     {
         var p = TestEnv.Reset();
         var extractor = new BatchZipExtractor();
-        extractor.Add(Zip(p, "a", CompressionLevel.Optimal, "1.txt", "sub/2.txt"), Path.Combine(p, "out", "a"));
         extractor.Add(Zip(p, "b", CompressionLevel.Optimal, "3.txt"), Path.Combine(p, "out", "b"));
+        extractor.Add(Zip(p, "a", CompressionLevel.Optimal, "1.txt", "sub/2.txt"), Path.Combine(p, "out", "a"));
         extractor.Start();
         var seen = Wait(extractor);
         Assert.Equal(seen.OrderBy(v => v), seen);

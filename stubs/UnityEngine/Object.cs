@@ -84,9 +84,14 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>There are no scene loads here, so every object survives them already.</summary>
+        /// <summary>There are no scene loads here, so every object survives them already; Unity's warning for non-roots.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
+            var t = target is GameObject g ? g.transform : (target as Component)?.transform;
+            if (!(t is null) && !(t.parent is null))
+            {
+                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+            }
         }
 
         public static Object Instantiate(Object original)

@@ -70,6 +70,11 @@ namespace Blaze.Framework
         public static GameObject GetFromPool(Object prefab)
         {
             var pool = getPool(prefab);
+            while (pool.Count > 0 && pool.Peek() == null)
+            {
+                mPrefabsByCopy.Remove(pool.Pop());
+            }
+
             var copy = pool.Count > 0 ? pool.Pop() : instantiate(prefab);
             copy.SetActive(true);
             return copy;
@@ -89,7 +94,10 @@ namespace Blaze.Framework
             }
 
             gameObject.SetActive(false);
-            mPools[prefab].Push(gameObject);
+            if (!mPools[prefab].Contains(gameObject))
+            {
+                mPools[prefab].Push(gameObject);
+            }
         }
 
         #endregion API
@@ -110,7 +118,8 @@ namespace Blaze.Framework
 
         private static GameObject instantiate(Object prefab)
         {
-            var copy = (GameObject) Object.Instantiate(prefab);
+            var clone = Object.Instantiate(prefab);
+            var copy = clone as GameObject ?? ((Component) clone).gameObject;
             mPrefabsByCopy.Add(copy, prefab);
             return copy;
         }

@@ -72,11 +72,10 @@ namespace Blaze.Utilities
 						zip.ExtractProgress += onProgress;
 						zip.ExtractAll(task.To, ExtractExistingFileAction.OverwriteSilently);						
 					}
-
-					// Progress is set to 1 after each archive, so it can jump before later
-					// archives finish.
-					Progress = 1;
 				}
+
+				// Progress is set to 1 once every archive is extracted.
+				Progress = 1;
 			}catch(Exception e){
 				LastError = e.Message;
 			}finally{

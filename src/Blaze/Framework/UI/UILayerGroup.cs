@@ -8,6 +8,7 @@ namespace Blaze.Framework.UI
     public abstract class UILayerGroup
     {
         private readonly List<UILayer> mLayers = new List<UILayer>();
+        private int mNextOrder;
 
         public int Order { get; set; }
 
@@ -26,7 +27,11 @@ namespace Blaze.Framework.UI
 
         public void BringToFront(UILayer layer)
         {
-            mLayers.Remove(layer);
+            if (!mLayers.Remove(layer))
+            {
+                return;
+            }
+
             mLayers.Add(layer);
             layer.Order = GetNextLayerOrder();
         }
@@ -40,11 +45,11 @@ namespace Blaze.Framework.UI
         }
 
         /// <summary>
-        /// The order of the frontmost place: the index of the last layer.
+        /// An order above every order given before, so the layer goes in front.
         /// </summary>
         protected virtual int GetNextLayerOrder()
         {
-            return mLayers.Count - 1;
+            return mNextOrder++;
         }
 
         protected virtual void OnAddUILayer(UILayer layer)
