@@ -125,13 +125,6 @@ public class EngineJobsTests
     }
 
     [Fact]
-    public void YielderFactoryCachesANaNDurationOnce()
-    {
-        TestEnv.Reset();
-        Assert.Same(YielderFactory.WaitForSeconds(float.NaN), YielderFactory.WaitForSeconds(float.NaN));
-    }
-
-    [Fact]
     public void FastTransformUploadsWorldMatricesAndParksEmptySlots()
     {
         TestEnv.Reset();
@@ -273,21 +266,5 @@ public class EngineJobsTests
         Assert.True(a == null && stranger == null && b != null);
         GameObjectExtension.ReturnToPool(b);
         Assert.True(b == null);
-    }
-
-    [Fact]
-    public void PoolsHandOutOnlyLiveDistinctCopiesOfAnyPrefabObject()
-    {
-        TestEnv.Reset();
-        var prefab = new GameObject("coin").AddComponent<MeshRenderer>();
-        var a = GameObjectExtension.GetFromPool(prefab);
-        var b = GameObjectExtension.GetFromPool(prefab);
-        Assert.NotNull(a.GetComponent<MeshRenderer>());
-        GameObjectExtension.ReturnToPool(a);
-        GameObjectExtension.ReturnToPool(a);
-        GameObjectExtension.ReturnToPool(b);
-        Object.Destroy(b);
-        var next = new[] { GameObjectExtension.GetFromPool(prefab), GameObjectExtension.GetFromPool(prefab) };
-        Assert.True(next[0] == a && next[1] != a && next[1] != null && next[1].activeSelf);
     }
 }

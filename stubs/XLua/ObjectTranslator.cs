@@ -302,6 +302,8 @@ namespace XLua
             try
             {
                 ObjectTranslator t = ObjectTranslatorPool.Instance.Find(L);
+                // Room for the registrations that a first touch of a type nests.
+                lua_checkstack(L, 40);
                 return t == null ? 0 : t.mFuncs[(int)lua_tointegerx(L, REGISTRY - 1, IntPtr.Zero)](L);
             }
             catch (Exception e)

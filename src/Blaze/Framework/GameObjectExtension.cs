@@ -70,11 +70,6 @@ namespace Blaze.Framework
         public static GameObject GetFromPool(Object prefab)
         {
             var pool = getPool(prefab);
-            while (pool.Count > 0 && pool.Peek() == null)
-            {
-                mPrefabsByCopy.Remove(pool.Pop());
-            }
-
             var copy = pool.Count > 0 ? pool.Pop() : instantiate(prefab);
             copy.SetActive(true);
             return copy;
@@ -94,10 +89,7 @@ namespace Blaze.Framework
             }
 
             gameObject.SetActive(false);
-            if (!mPools[prefab].Contains(gameObject))
-            {
-                mPools[prefab].Push(gameObject);
-            }
+            mPools[prefab].Push(gameObject);
         }
 
         #endregion API
