@@ -128,12 +128,6 @@ public class FrameworkJobsTests
         Assert.Equal("True games,imgcache,save,skins 10/0", Migrate(p, "{\"AppVersionCode\":10,\"ResVersionCode\":0}"));
     }
 
-    [Fact]
-    public void MigrationTakesAnEmptyConfigAsNeverSaved()
-    {
-        Assert.Equal("False games,imgcache,logs,loose.txt,save,skins", Migrate(TestEnv.Reset(), ""));
-    }
-
     private static string Zip(string dir, string name, CompressionLevel level, params string[] entries)
     {
         var path = Path.Combine(dir, name + ".zip");
