@@ -68,13 +68,14 @@ namespace UnityEngine.UI
 
         protected float NewItemAtStart()
         {
-            if (prefab == null || itemTypeStart < rowLength)
+            if (prefab == null || itemTypeStart <= 0)
             {
                 return 0;
             }
 
+            // The row that ends at itemTypeStart: a short last row when every item was deleted.
             float size = 0;
-            for (var i = 0; i < rowLength; i++)
+            for (var i = (itemTypeStart - 1) % rowLength; i >= 0; i--)
             {
                 itemTypeStart--;
                 size = Math.Max(size, GetSize(newItem(true)));
