@@ -92,7 +92,7 @@ public class EngineJobsTests
         var child = new GameObject("child");
         child.transform.SetParent(root.transform);
         child.AddComponent<DontDestroyOnLoad>();
-        Assert.Equal(new[] { "Warning: DontDestroyOnLoad only works for root GameObjects or components on root GameObjects." }, EngineHost.Logs);
+        Assert.Equal(new[] { "Warning: DontDestroyOnLoad keeps root objects only: this one is a child." }, EngineHost.Logs);
         root.AddComponent<ShaderList>().List = new[] { Shader.Find("UI/Default") };
         var copy = (GameObject)Object.Instantiate(root);
         Assert.Same(Shader.Find("UI/Default"), copy.GetComponent<ShaderList>().List.Single());

@@ -130,8 +130,8 @@ public class LuaJobsTests
         Assert.Equal(new[] { "SetAppInfo app key me", "Init", "Poll" },
             EngineHost.Calls.Where(c => c.StartsWith("GCloudVoiceEngine.")).Select(c => c.Substring(18)));
 
-        engine.OnJoinRoomComplete(IGCloudVoice.GCloudVoiceCompleteCode.GV_ON_JOINROOM_SUCC, "room", 7);
-        Task.Run(() => engine.OnEvent(GCloudVoiceEvent.EVENT_PHONE_CALL_HANG_UP, "info")).Wait();
+        engine.OnJoinRoomComplete((IGCloudVoice.GCloudVoiceCompleteCode)1, "room", 7);
+        Task.Run(() => engine.OnEvent((GCloudVoiceEvent)6, "info")).Wait();
         Assert.Equal("", Log(env));
         EngineHost.Step();
         Assert.Equal("GCloudVoice_JoinRoomComplete 1 room 7|GCloudVoice_Event 6 info", Log(env));
@@ -151,7 +151,7 @@ public class LuaJobsTests
         EngineHost.Step();
         var ad = (RewardVideoAd)env.DoString("return last[1]")[0];
         var s = ad.AdSlot;
-        Assert.Equal(("901", 1080, 0, true, 0, AdSlotType.RewardVideo, "gold", 0, (string)null, AdOrientation.Horizontal, (string)null),
+        Assert.Equal(("901", 1080, 0, true, 0, (AdSlotType)7, "gold", 0, (string)null, (AdOrientation)2, (string)null),
             (s.CodeId, s.ImageWidth, s.ImageHeight, s.SupportDeepLink, s.AdCount, s.NativeAdType, s.RewardName, s.RewardAmount, s.UserID, s.Orientation, s.MediaExtra));
         Assert.Same(ads, ad.InteractionListener);
 

@@ -1,22 +1,14 @@
 // Stand-in for the ByteDance ad SDK's ad slot (ByteDance.Union): the request's values, set through its builder.
 namespace ByteDance.Union
 {
+    /// <summary>The SDK's ad type numbers, cast from the request; the stand-in names none of them.</summary>
     public enum AdSlotType
     {
-        Banner = 1,
-        InteractionAd = 2,
-        Splash = 3,
-        CachedSplash = 4,
-        Feed = 5,
-        RewardVideo = 7,
-        FullScreenVideo = 8,
-        DrawFeed = 9
     }
 
+    /// <summary>The SDK's orientation numbers, cast from the request; the stand-in names none of them.</summary>
     public enum AdOrientation
     {
-        Vertical = 1,
-        Horizontal = 2
     }
 
     public class AdSlot

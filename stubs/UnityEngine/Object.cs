@@ -90,7 +90,7 @@ namespace UnityEngine
             var t = target is GameObject g ? g.transform : (target as Component)?.transform;
             if (!(t is null) && !(t.parent is null))
             {
-                Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
+                Debug.LogWarning("DontDestroyOnLoad keeps root objects only: this one is a child.");
             }
         }
 

@@ -3,39 +3,17 @@ using System;
 
 namespace gcloud_voice
 {
+    /// <summary>The SDK's event numbers; the stand-in names none of them.</summary>
     public enum GCloudVoiceEvent
     {
-        EVENT_NO_SEAT_AVAILABLE,
-        EVENT_AUDIO_INTERRUPT_BEGIN,
-        EVENT_AUDIO_INTERRUPT_END,
-        EVENT_AUDIO_RECORDER_EXCEPTION,
-        EVENT_AUDIO_RENDER_EXCEPTION,
-        EVENT_PHONE_CALL_PICK_UP,
-        EVENT_PHONE_CALL_HANG_UP
     }
 
     /// <summary>The callbacks are public delegate fields: the listener adds handlers, the host raises them as the SDK would.</summary>
     public abstract class IGCloudVoice
     {
+        /// <summary>The SDK's result numbers; the stand-in names none of them.</summary>
         public enum GCloudVoiceCompleteCode
         {
-            GV_ON_JOINROOM_SUCC = 1,
-            GV_ON_JOINROOM_TIMEOUT,
-            GV_ON_JOINROOM_SVR_ERR,
-            GV_ON_JOINROOM_UNKNOWN,
-            GV_ON_NET_ERR,
-            GV_ON_QUITROOM_SUCC,
-            GV_ON_MESSAGE_KEY_APPLIED_SUCC,
-            GV_ON_MESSAGE_KEY_APPLIED_TIMEOUT,
-            GV_ON_MESSAGE_KEY_APPLIED_SVR_ERR,
-            GV_ON_MESSAGE_KEY_APPLIED_UNKNOWN,
-            GV_ON_UPLOAD_RECORD_DONE,
-            GV_ON_UPLOAD_RECORD_ERROR,
-            GV_ON_DOWNLOAD_RECORD_DONE,
-            GV_ON_DOWNLOAD_RECORD_ERROR,
-            GV_ON_STT_SUCC,
-            GV_ON_STT_TIMEOUT,
-            GV_ON_STT_APIERR
         }
 
         public Action<GCloudVoiceCompleteCode> OnApplyMessageKeyComplete;
