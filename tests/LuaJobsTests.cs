@@ -47,7 +47,6 @@ public class LuaJobsTests
                 File.WriteAllText(file, name == "Main" ? "function Main() runs = (runs or 0) + 1 end" : $"return {{ from = '{dirs[k]}' }}");
             }
         }
-        typeof(XLuaModule).GetField("mIsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         var module = new XLuaModule();
         module.Initialize();
         return module;
@@ -123,6 +122,7 @@ public class LuaJobsTests
             f.SetValue(engine, null); // handlers of listeners from earlier tests
         }
         using var env = new LuaEnv();
+        Singleton.GetInstance<MainThreadFiber>();
         var voice = new GameObject("voice").AddComponent<GCloudVoiceListener>();
         EngineHost.Step();
         voice.Init(Recorder(env), "app", "key", "me");
@@ -141,29 +141,36 @@ public class LuaJobsTests
     public void RewardVideoSlotFromJsonAndCallbacksReachLua()
     {
         TestEnv.Reset();
-        using var env = new LuaEnv();
-        var ads = new GameObject("ads").AddComponent<ToutiaoListener>();
-        ads.Init(Recorder(env), "{\"appId\":\"5\"}");
+        new GameObject("Bootstrap").AddComponent<Bootstrap>();
+        var env = Bootstrap.Instance.LuaModule.Env;
+        Recorder(env);
+        env.DoString(@"loaded = {} function t.Toutiao_OnRewardVideoAdLoad(self, ad) loaded[#loaded + 1] = ad end
+            local ads = CS.Fenralia.Hall.ToutiaoListener.Instance
+            ads:Init(t, '{""appId"":""5""}')
+            ads:LoadRewardVideoAd('{""codeId"":""901"",""imageWidth"":1080,""deepLink"":true,""nativeAdType"":7,""rewardName"":""gold"",""orientation"":2}')
+            ads:LoadRewardVideoAd('{""codeId"":""902"",""imageHeight"":9,""adCount"":3,""rewardAmount"":4,""userId"":""u"",""extra"":""x""}')");
+        var ads = Bootstrap.Instance.GetComponent<ToutiaoListener>();
         Assert.Contains(EngineHost.JavaCalls, c => c.ClassName == "com.fenralia.hall.AppUtility" && c.Method == "initToutiao"
             && c.IsStatic && (string)c.Args.Single() == "{\"appId\":\"5\"}");
 
-        ads.LoadRewardVideoAd("{\"codeId\":\"901\",\"imageWidth\":1080,\"deepLink\":true,\"nativeAdType\":7,\"rewardName\":\"gold\",\"orientation\":2}");
         EngineHost.Step();
-        var ad = (RewardVideoAd)env.DoString("return last[1]")[0];
-        var s = ad.AdSlot;
-        Assert.Equal(("901", 1080, 0, true, 0, (AdSlotType)7, "gold", 0, (string)null, (AdOrientation)2, (string)null),
-            (s.CodeId, s.ImageWidth, s.ImageHeight, s.SupportDeepLink, s.AdCount, s.NativeAdType, s.RewardName, s.RewardAmount, s.UserID, s.Orientation, s.MediaExtra));
-        Assert.Same(ads, ad.InteractionListener);
+        var loaded = env.Global.Get<RewardVideoAd[]>("loaded");
+        var slots = loaded.Select(ad => ad.AdSlot).Select(s => (s.CodeId, s.ImageWidth, s.ImageHeight, s.SupportDeepLink, s.AdCount,
+            s.NativeAdType, s.RewardName, s.RewardAmount, s.UserID, s.Orientation, s.MediaExtra));
+        Assert.Equal(new[] { ("901", 1080, 0, true, 0, (AdSlotType)7, "gold", 0, (string)null, (AdOrientation)2, (string)null),
+            ("902", 0, 9, false, 3, (AdSlotType)0, null, 4, "u", (AdOrientation)0, "x") }, slots);
+        Assert.All(loaded, ad => Assert.Same(ads, ad.InteractionListener));
 
-        var i = ad.InteractionListener;
+        var i = loaded[0].InteractionListener;
         i.OnAdShow();
         i.OnAdVideoBarClick();
         i.OnRewardVerify(true, 5, "gold");
         i.OnVideoComplete();
         i.OnVideoError();
         i.OnAdClose();
+        Assert.Equal("", Log(env));
         EngineHost.Step();
-        Assert.Equal("Toutiao_OnRewardVideoAdLoad ByteDance.Union.RewardVideoAd|Toutiao_OnAdShow|Toutiao_OnAdVideoBarClick"
+        Assert.Equal("Toutiao_OnAdShow|Toutiao_OnAdVideoBarClick"
             + "|Toutiao_OnRewardVerify true 5 gold|Toutiao_OnVideoComplete|Toutiao_OnVideoError|Toutiao_OnAdClose", Log(env));
     }
 

@@ -12,7 +12,6 @@ public class StartJobsTests
     private static string start(string mainLua)
     {
         var persistent = TestEnv.Reset();
-        typeof(XLuaModule).GetField("mIsInitialized", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
         if (mainLua != null)
         {
             Directory.CreateDirectory(Path.Combine(persistent, "lua"));

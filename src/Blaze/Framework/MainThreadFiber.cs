@@ -13,8 +13,8 @@ namespace Blaze.Framework
         private static readonly Queue<Action> mActions = new Queue<Action>();
 
         /// <summary>
-        /// Queues the action for the next frame; the first call creates the runner, so it must come
-        /// from the main thread unless the start created it before.
+        /// Queues the action for the next frame; safe from any thread. The start creates the runner
+        /// on the main thread.
         /// </summary>
         public static void Execute(Action action)
         {
@@ -22,8 +22,6 @@ namespace Blaze.Framework
             {
                 mActions.Enqueue(action);
             }
-
-            Singleton.GetInstance<MainThreadFiber>();
         }
 
         private void Update()

@@ -19,6 +19,10 @@ namespace Fenralia.Hall {
 
         public static ToutiaoListener Instance { get; private set; }
 
+        private void Awake() {
+            Instance = this;
+        }
+
         public void OnAdClose() {
             MainThreadFiber.Execute(() => {
                 mSdkInterface.Get<LuaFunction>("Toutiao_OnAdClose").Action(mSdkInterface);
