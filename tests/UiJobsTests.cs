@@ -116,6 +116,27 @@ public class UiJobsTests
             Assert.Equal(c.keywords > 1, c.expected.IsKeywordEnabled("BLAZE_UI_ETC1COMPRESS"));
         }
 
+        image.rectTransform.sizeDelta = new Vector2(100, 200);
+        image.IsPolygonEnabled = true;
+        Assert.Equal(4, image.Mesh.Vertices.Count);
+        var polygon = new Sprite
+        {
+            vertices = new[] { new Vector2(1, -2), new Vector2(-1, 2), new Vector2(0, 0), new Vector2(-1, -2), new Vector2(1, 2) },
+            uv = new[] { new Vector2(1, 0), new Vector2(0, 1), new Vector2(0.5f, 0.5f), new Vector2(0, 0), new Vector2(1, 1) },
+            triangles = new ushort[] { 0, 2, 1, 2, 3, 4 },
+            bounds = new Bounds(Vector3.zero, new Vector3(2, 4, 0))
+        };
+        image.overrideSprite = polygon;
+        Assert.Equal(new Vector3[] { new(50, -100, 0), new(-50, 100, 0), Vector3.zero, new(-50, -100, 0), new(50, 100, 0) },
+            image.Mesh.Vertices.Select(v => v.position));
+        Assert.Equal(polygon.uv, image.Mesh.Vertices.Select(v => v.uv0));
+        Assert.Equal(new[] { 0, 2, 1, 2, 3, 4 }, image.Mesh.Indices);
+        image.type = Image.Type.Sliced;
+        Assert.Equal(4, image.Mesh.Vertices.Count);
+        image.type = Image.Type.Simple;
+        image.IsPolygonEnabled = false;
+        Assert.Equal(4, image.Mesh.Vertices.Count);
+
         var own = new Material(Shader.Find("Own"));
         image.material = own;
         image.color = new Color(1, 1, 1, 0);

@@ -170,8 +170,8 @@ namespace Blaze.UI
 
         protected override void OnPopulateMesh(VertexHelper toFill)
         {
-            // A fully transparent colour emits an empty mesh. In every other case the base Image
-            // generator builds it.
+            // A fully transparent colour emits an empty mesh. A simple polygon sprite gets its own
+            // vertices; in every other case the base Image generator builds it.
             if (this.color.a == 0)
             {
                 toFill.Clear();
@@ -193,7 +193,7 @@ namespace Blaze.UI
             switch (type)
             {
                 case Type.Simple:
-                    base.OnPopulateMesh(toFill);
+                    GenerateSimpleSprite(toFill);
                     break;
                 case Type.Sliced:
                 case Type.Tiled:
