@@ -211,7 +211,17 @@ public class EngineJobsTests
         Assert.Equal(7, ReflectUtil.Invoke(typeof(Math), null, "Max", new[] { typeof(int), typeof(int) }, new object[] { 3, 7 }));
         Assert.IsType<List<int>>(ReflectUtil.MakeList(typeof(int)));
         Assert.IsType<Dictionary<string, int>>(ReflectUtil.MakeDictionary(typeof(string), typeof(int)));
-        Assert.Equal(DayOfWeek.Friday, ReflectUtil.MakeEnum(typeof(DayOfWeek), "Friday"));
+        using var env = new XLua.LuaEnv();
+        var tinted = new Tinted();
+        env.Global.Set("tinted", tinted);
+        var same = env.DoString(@"local R, S = CS.ReflectUtil, typeof(CS.Shade)
+            R.SetField(tinted, 'Tint', R.MakeEnum(S, 'Dark'))
+            R.Invoke(typeof(CS.Tinted), tinted, 'Paint', { S }, { R.MakeEnum(S, 'Dark') })
+            local dark = tinted.Tint == tinted.Painted and tinted.Tint == CS.Shade.Dark
+            tinted:Paint(0)
+            return dark, tinted.Painted ~= tinted.Tint");
+        Assert.Equal((Shade.Dark, Shade.Light), (tinted.Tint, tinted.Painted));
+        Assert.Equal(new object[] { true, true }, same);
         Assert.Equal(3, ReflectUtil.InvokeDelegate(new Func<int, int, int>((x, y) => x + y), new object[] { 1, 2 }));
     }
 
@@ -266,5 +276,23 @@ public class EngineJobsTests
         Assert.True(a == null && stranger == null && b != null);
         GameObjectExtension.ReturnToPool(b);
         Assert.True(b == null);
+    }
+}
+
+public enum Shade
+{
+    Light,
+    Dark
+}
+
+/// <summary>A field and a method of an enum type, for ReflectUtil from Lua.</summary>
+public class Tinted
+{
+    public Shade Tint;
+    public Shade Painted;
+
+    public void Paint(Shade shade)
+    {
+        Painted = shade;
     }
 }

@@ -26,6 +26,7 @@ namespace XLua
         private readonly List<object> mObjects = new();
         private readonly Stack<int> mFree = new();
         private readonly Dictionary<object, int> mReverse = new(ReferenceEqualityComparer.Instance);
+        private readonly Dictionary<object, object> mEnums = new();
         private readonly Dictionary<Type, int> mMetas = new();
         private readonly Dictionary<Type, int> mClasses = new();
         private readonly Dictionary<(IntPtr, Type), WeakReference<Delegate>> mDelegates = new();
@@ -49,7 +50,7 @@ namespace XLua
                 case bool b: lua_pushboolean(L, b); return;
                 case string s: lua_pushstring(L, s); return;
                 case LuaBase lb when lb.Env == Env: lua_rawgeti(L, REGISTRY, lb.Ref); return;
-                case Enum _: lua_pushinteger(L, Convert.ToInt64(o)); return;
+                case Enum _: PushObject(L, o); return;
             }
             TypeCode c = Type.GetTypeCode(o.GetType());
             if (c >= TypeCode.Char && c <= TypeCode.UInt64)
@@ -237,7 +238,12 @@ namespace XLua
         private void PushObject(IntPtr L, object o)
         {
             Type type = o.GetType();
-            bool cached = !type.IsValueType;
+            bool cached = !type.IsValueType || type.IsEnum;
+            if (type.IsEnum)
+            {
+                // One box per enum value, so that the same value is the same userdata and == holds in Lua.
+                o = mEnums.TryGetValue(o, out object box) ? box : mEnums[o] = o;
+            }
             int id;
             if (cached && mReverse.TryGetValue(o, out id))
             {
