@@ -32,8 +32,8 @@ public class UiJobsTests
         return new GameObject(name).AddComponent<T>();
     }
 
-    /// <summary>A 250 x 250 view over count items of 100 x 100, filled.</summary>
-    private static T Loop<T>(int count = 20, GridLayoutGroup.Constraint? grid = null) where T : LoopScrollRect
+    /// <summary>A 250 x 250 view over count items of 100 x 100, filled; with cells, each item names itself by its index.</summary>
+    private static T Loop<T>(int count = 20, GridLayoutGroup.Constraint? grid = null, bool cells = false) where T : LoopScrollRect
     {
         var view = new GameObject("view");
         view.SetActive(false);
@@ -46,6 +46,10 @@ public class UiJobsTests
         }
         var item = Ui<RectTransform>("item");
         item.gameObject.SetActive(false);
+        if (cells)
+        {
+            item.gameObject.AddComponent<Cell>();
+        }
         var loop = view.AddComponent<T>();
         loop.content = content;
         loop.prefab = item.gameObject;
@@ -59,6 +63,12 @@ public class UiJobsTests
     {
         Assert.Equal((start, end), (loop.itemTypeStart, loop.itemTypeEnd));
         Assert.Equal(end - start, loop.content.childCount);
+    }
+
+    /// <summary>Asserts that the cell at content child k holds item itemTypeStart + k.</summary>
+    private static void Indexed(LoopScrollRect loop)
+    {
+        Assert.Equal(string.Join(" ", Enumerable.Range(loop.itemTypeStart, loop.itemTypeEnd - loop.itemTypeStart)), Names(loop));
     }
 
     private static string Names(LoopScrollRect loop)
@@ -323,22 +333,28 @@ public class UiJobsTests
     public void LoopScrollRectsKeepOnlyTheItemsInView()
     {
         TestEnv.Reset();
-        var vertical = Loop<LoopVerticalScrollRect>();
-        var horizontal = Loop<LoopHorizontalScrollRect>();
+        var vertical = Loop<LoopVerticalScrollRect>(50, null, true);
+        var horizontal = Loop<LoopHorizontalScrollRect>(50, null, true);
         foreach (var loop in new LoopScrollRect[] { vertical, horizontal })
         {
             Items(loop, 0, 3);
-            for (var i = 0; i < 3; i++)
-            {
-                loop.content.GetChild(i).name = i.ToString();
-            }
+            Indexed(loop);
             var axis = loop == vertical ? new Vector2(0, -160) : new Vector2(-160, 0);
             loop.OnScroll(P(0, 0, axis.x, axis.y));
             Items(loop, 1, 5);
-            Assert.Equal("1 2 item(Clone) item(Clone)", Names(loop));
-            loop.OnScroll(P(0, 0, -axis.x, -axis.y));
+            Assert.Equal("1 2 3 4", Names(loop));
+            var ends = 0;
+            for (var i = 0; i < 40; i++)
+            {
+                loop.OnScroll(i < 30 ? P(0, 0, axis.x, axis.y) : P(0, 0, -axis.x, -axis.y));
+                EngineHost.Step();
+                Indexed(loop);
+                ends += loop.itemTypeEnd == 50 ? 1 : 0;
+            }
+            Assert.InRange(ends, 1, 39);
+            loop.OnScroll(P(0, 0, -axis.x * 30, -axis.y * 30));
             Items(loop, 0, 3);
-            Assert.Equal("item(Clone) 1 2", Names(loop));
+            Indexed(loop);
         }
 
         Loop<LoopVerticalScrollRect>(20, GridLayoutGroup.Constraint.FixedRowCount);
@@ -348,5 +364,14 @@ public class UiJobsTests
             "Error: [LoopVerticalScrollRect] unsupported GridLayoutGroup constraint",
             "Error: [LoopHorizontalScrollRect] unsupported GridLayoutGroup constraint"
         }, EngineHost.Logs);
+    }
+}
+
+/// <summary>A loop scroll cell that names itself by the item index it is told.</summary>
+public class Cell : MonoBehaviour
+{
+    private void ScrollCellIndex(int index)
+    {
+        name = index.ToString();
     }
 }

@@ -138,6 +138,7 @@ namespace UnityEngine.UI
                 item.SetSiblingIndex(mItems[0].GetSiblingIndex());
             }
             mItems.Insert(atStart ? 0 : mItems.Count, item);
+            copy.SendMessage("ScrollCellIndex", atStart ? itemTypeStart : itemTypeEnd - 1, SendMessageOptions.DontRequireReceiver);
             return item;
         }
 

@@ -105,6 +105,12 @@ namespace UnityEngine
         }
     }
 
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+
     public sealed class GameObject : Object
     {
         private readonly List<Component> mComponents = new List<Component>();
@@ -230,8 +236,13 @@ namespace UnityEngine
             return default(T);
         }
 
-        /// <summary>Calls the method of that name on every behaviour here; an error is logged when none has it.</summary>
         public void SendMessage(string methodName, object value = null)
+        {
+            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
+        }
+
+        /// <summary>Calls the method of that name on every behaviour here; an error is logged when none has it and one is required.</summary>
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!activeInHierarchy)
             {
@@ -243,7 +254,7 @@ namespace UnityEngine
             {
                 received |= Lifecycle.Invoke(behaviour, methodName, value, true);
             }
-            if (!received)
+            if (!received && options == SendMessageOptions.RequireReceiver)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
