@@ -68,6 +68,12 @@ public class LuaJobsTests
 
         Assert.NotSame(old, module.Env);
         Assert.Equal(1L, module.DoString("return runs")[0]);
+
+        // A Main that fails in the reload's coroutine is logged, and the frames go on.
+        File.WriteAllText(Path.Combine(dirs[3], "Main.lua"), "function Main() error('again') end");
+        module.Reload();
+        EngineHost.Step(3);
+        Assert.Contains(EngineHost.Logs, l => l.StartsWith("Error: LuaException") && l.EndsWith("again"));
     }
 
     [Fact]

@@ -46,11 +46,12 @@ public class StartJobsTests
     [Fact]
     public void GameCallsTheHallAndRunsItsBehaviours()
     {
-        var persistent = start("Requests = {} function Main() end function FenraliaHall_FromGame(json) Requests[#Requests + 1] = json end");
+        var persistent = start("Requests = {} function Main() error('nomain') end function FenraliaHall_FromGame(json) Requests[#Requests + 1] = json end");
         var gameLua = Path.Combine(persistent, "games", "chess", "lua");
         Directory.CreateDirectory(gameLua);
         File.WriteAllText(Path.Combine(gameLua, "Buyer.lua"), "Hall.Shop.Buy({item = 7}) Hall.Shop.Buy({item = 7}) return {}");
-        File.WriteAllText(Path.Combine(gameLua, "Piece.lua"), "local M = {} function M:Start(b) Started = b end return M");
+        File.WriteAllText(Path.Combine(gameLua, "Piece.lua"), "local M = {} function M:Start(b) Started = b end "
+            + "function M:Update() Ticks = (Ticks or 0) + 1 error('tick') end return M");
         new GameObject("Bootstrap").AddComponent<Bootstrap>();
 
         Bootstrap.Instance.LuaModule.DoString("CS.Fenralia.Hall.Bootstrap.Instance.LuaModule:LoadGame('Chess'):Require('Buyer')");
@@ -69,8 +70,11 @@ public class StartJobsTests
         var behaviour = piece.AddComponent<GameLuaBehaviour>();
         behaviour.ScriptName = "Piece";
         piece.SetActive(true);
-        EngineHost.Step();
-        Assert.Same(behaviour, Bootstrap.Instance.LuaModule.Game.Env.Global.Get<GameLuaBehaviour>("Started"));
+        EngineHost.Step(2);
+        var game = Bootstrap.Instance.LuaModule.Game.Env.Global;
+        Assert.Same(behaviour, game.Get<GameLuaBehaviour>("Started"));
+        Assert.Equal(2, game.Get<int>("Ticks"));
+        Assert.Equal(new[] { "nomain", "tick", "tick" }, EngineHost.Logs.Where(l => l.StartsWith("Error: LuaException")).Select(l => l.Split(' ').Last()));
         Assert.Null(Bootstrap.Instance.LuaModule.Env.Global.Get<object>("Started"));
     }
 }

@@ -104,10 +104,12 @@ namespace UnityEngine
                 {
                     more = top.MoveNext();
                 }
-                catch
+                catch (System.Exception e)
                 {
+                    // Logged as Unity does; the coroutine ends and the frame goes on.
                     Stop(coroutine);
-                    throw;
+                    Debug.LogError(e.GetType().Name + ": " + e.Message);
+                    return;
                 }
                 if (!more)
                 {

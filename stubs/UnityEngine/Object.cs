@@ -395,7 +395,7 @@ namespace UnityEngine
                 || argType == typeof(object) && !parameters[0].ParameterType.IsValueType);
         }
 
-        /// <summary>Calls the method when the behaviour has it; says whether it had.</summary>
+        /// <summary>Calls the method when the behaviour has it; says whether it had. What it throws is logged, as Unity does.</summary>
         internal static bool Invoke(Component component, string name, object arg = null, bool withArg = false)
         {
             var method = Find(component.GetType(), name, withArg ? (arg == null ? typeof(object) : arg.GetType()) : null);
@@ -410,7 +410,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
             }
             return true;
         }
