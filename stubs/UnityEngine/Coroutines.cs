@@ -108,7 +108,7 @@ namespace UnityEngine
                 {
                     // Logged as Unity does; the coroutine ends and the frame goes on.
                     Stop(coroutine);
-                    Debug.LogError(e.GetType().Name + ": " + e.Message);
+                    Debug.LogException(e);
                     return;
                 }
                 if (!more)

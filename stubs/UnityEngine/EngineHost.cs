@@ -196,6 +196,12 @@ namespace UnityEngine
             add("Error: " + message);
         }
 
+        /// <summary>An exception as an error: its type and message.</summary>
+        public static void LogException(System.Exception exception)
+        {
+            LogError(exception.GetType().Name + ": " + exception.Message);
+        }
+
         private static void add(string line)
         {
             lock (EngineHost.Logs)

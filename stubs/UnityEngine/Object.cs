@@ -410,7 +410,7 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                Debug.LogError(e.InnerException.GetType().Name + ": " + e.InnerException.Message);
+                Debug.LogException(e.InnerException);
             }
             return true;
         }
