@@ -15,8 +15,7 @@ public class PressGroup : MonoBehaviour
 
     private void OnEnable()
     {
-        // Stops one short, so the last child is not registered here.
-        for (var i = 0; i < transform.childCount - 1; i++)
+        for (var i = 0; i < transform.childCount; i++)
         {
             var child = transform.GetChild(i);
             AddChild(child);

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Blaze.Framework;
 using Blaze.Framework.UI;
 using Blaze.Framework.Utilities;
@@ -96,6 +98,11 @@ public class EngineJobsTests
         root.AddComponent<ShaderList>().List = new[] { Shader.Find("UI/Default") };
         var copy = (GameObject)Object.Instantiate(root);
         Assert.Same(Shader.Find("UI/Default"), copy.GetComponent<ShaderList>().List.Single());
+        var cache = typeof(UnityPath).GetField("mStreamingAssets", BindingFlags.NonPublic | BindingFlags.Static);
+        cache.SetValue(null, null);
+        Assert.Equal(Path.Combine(TestEnv.Src, "StreamingAssets"), UnityPath.StreamingAssets);
+        cache.SetValue(null, null);
+        EngineHost.SetPlatform(RuntimePlatform.Android);
         Assert.Equal("jar:file://" + TestEnv.Src + "!/assets", UnityPath.StreamingAssets);
         var animation = root.AddComponent<Animation>();
         animation.AddClip("walk");

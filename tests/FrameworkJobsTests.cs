@@ -33,6 +33,8 @@ public class FrameworkJobsTests
     public void SdkCallsReachSdkFacadeWithABundle()
     {
         TestEnv.Reset();
+        new GameObject("desktop").AddComponent<FenraliaSdk>().Initialize(new SdkParameters { ["appId"] = "1" });
+        EngineHost.SetPlatform(RuntimePlatform.Android);
         var sdk = new GameObject("sdk").AddComponent<FenraliaSdk>();
         sdk.Initialize(new SdkParameters { ["appId"] = "42", ["channel"] = "x" });
         sdk.Pay(new SdkParameters { ["order"] = "7" });
@@ -49,7 +51,7 @@ public class FrameworkJobsTests
         editor.Setup(new SdkParameters());
         editor.Login(new SdkParameters());
         editor.ShareUrl(new SdkParameters());
-        Assert.Equal(new[] { "Log: [SdkImp]Login", "Log: [SdkImp]ShareUrl" }, EngineHost.Logs);
+        Assert.Equal(new[] { "Log: [SdkImp]Initialize", "Log: [SdkImp]Login", "Log: [SdkImp]ShareUrl" }, EngineHost.Logs);
     }
 
     [Fact]

@@ -137,10 +137,11 @@ public class LuaJobsTests
             EngineHost.Calls.Where(c => c.StartsWith("GCloudVoiceEngine.")).Select(c => c.Substring(18)));
 
         engine.OnJoinRoomComplete((IGCloudVoice.GCloudVoiceCompleteCode)1, "room", 7);
+        engine.OnRoomMemberVoice("room", 3, 1);
         Task.Run(() => engine.OnEvent((GCloudVoiceEvent)6, "info")).Wait();
         Assert.Equal("", Log(env));
         EngineHost.Step();
-        Assert.Equal("GCloudVoice_JoinRoomComplete 1 room 7|GCloudVoice_Event 6 info", Log(env));
+        Assert.Equal("GCloudVoice_JoinRoomComplete 1 room 7|GCloudVoice_RoomMemberVoice room 3 1|GCloudVoice_Event 6 info", Log(env));
     }
 
     [Fact]

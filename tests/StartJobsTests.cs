@@ -76,5 +76,8 @@ public class StartJobsTests
         Assert.Equal(2, game.Get<int>("Ticks"));
         Assert.Equal(new[] { "nomain", "tick", "tick" }, EngineHost.Logs.Where(l => l.StartsWith("Error: LuaException")).Select(l => l.Split(' ').Last()));
         Assert.Null(Bootstrap.Instance.LuaModule.Env.Global.Get<object>("Started"));
+        var chess = Bootstrap.Instance.LuaModule.Game;
+        Bootstrap.Instance.LuaModule.LoadGame("Chess");
+        Assert.Throws<System.ObjectDisposedException>(() => chess.DoString("return 1"));
     }
 }

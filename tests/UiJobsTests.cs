@@ -195,7 +195,9 @@ public class UiJobsTests
     public void ScreenBlurCapturesCamerasByDepthIntoAReducedTexture()
     {
         TestEnv.Reset();
-        Ui<Camera>("front").depth = 2;
+        var front = Ui<Camera>("front");
+        front.depth = 2;
+        var own = front.targetTexture = new RenderTexture(64, 64, 24);
         Ui<Camera>("back").depth = -1;
         var source = ScreenBlurSource.Instance;
         source.MaxIteration = 2;
@@ -209,9 +211,10 @@ public class UiJobsTests
         Assert.Equal(new[]
         {
             "canvas off", "Camera.Render back", "Camera.Render front", "RenderTexture.DiscardContents",
-            "RenderTexture.DiscardContents", "Graphics.Blit", "Graphics.Blit Hidden/Blaze/SimpleBlur", "canvas on"
+            "Graphics.Blit", "RenderTexture.DiscardContents", "Graphics.Blit Hidden/Blaze/SimpleBlur", "canvas on"
         }, EngineHost.Calls);
         Assert.Same(source.BlurredScreen, blur.mainTexture);
+        Assert.Same(own, front.targetTexture);
 
         EngineHost.Calls.Clear();
         EngineHost.Step(2);
@@ -300,7 +303,7 @@ public class UiJobsTests
         buttons[2].OnPointerEnter(P(0, 0));
         buttons[0].OnPointerUp(P(0, 0));
         buttons[1].OnPointerEnter(P(0, 0));
-        Assert.Equal(new[] { "a", "b" }, entered);
+        Assert.Equal(new[] { "a", "b", "last" }, entered);
     }
 
     [Fact]

@@ -74,6 +74,7 @@ namespace UnityEngine
             SetScreenSize(1920, 1080);
             QuitRequested = false;
             Application.isPlaying = true;
+            Application.platform = RuntimePlatform.LinuxPlayer;
             RenderTexture.active = null;
         }
 
@@ -97,6 +98,12 @@ namespace UnityEngine
             Application.dataPath = dataPath;
             Application.persistentDataPath = persistentDataPath;
             Application.streamingAssetsPath = streamingAssetsPath ?? Path.Combine(dataPath, "StreamingAssets");
+        }
+
+        /// <summary>The platform the game believes it runs on; a Linux desktop player until set.</summary>
+        public static void SetPlatform(RuntimePlatform platform)
+        {
+            Application.platform = platform;
         }
 
         public static void Pause(bool paused)
@@ -169,6 +176,7 @@ namespace UnityEngine
     public static class Application
     {
         public static bool isPlaying { get; internal set; } = true;
+        public static RuntimePlatform platform { get; internal set; }
         public static string dataPath { get; internal set; }
         public static string persistentDataPath { get; internal set; }
         public static string streamingAssetsPath { get; internal set; }
@@ -177,6 +185,12 @@ namespace UnityEngine
         {
             EngineHost.QuitRequested = true;
         }
+    }
+
+    public enum RuntimePlatform
+    {
+        LinuxPlayer,
+        Android
     }
 
     public static class Debug

@@ -84,6 +84,11 @@ namespace UnityEngine
             }
         }
 
+        public static void DestroyImmediate(Object obj)
+        {
+            Destroy(obj);
+        }
+
         /// <summary>There are no scene loads here, so every object survives them already; Unity's warning for non-roots.</summary>
         public static void DontDestroyOnLoad(Object target)
         {

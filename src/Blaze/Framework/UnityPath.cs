@@ -12,7 +12,9 @@ namespace Blaze.Framework
             {
                 if (mStreamingAssets == null)
                 {
-                    mStreamingAssets = "jar:file://" + Application.dataPath + "!/assets";
+                    mStreamingAssets = Application.platform == RuntimePlatform.Android
+                        ? "jar:file://" + Application.dataPath + "!/assets"
+                        : Application.streamingAssetsPath;
                 }
 
                 return mStreamingAssets;

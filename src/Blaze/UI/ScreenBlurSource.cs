@@ -66,10 +66,11 @@ namespace Blaze.UI
             for (int i = 0; i < mCameras.Count; ++i)
             {
                 var c = mCameras[i];
+                var target = c.targetTexture;
                 c.targetTexture = mRenderTexture;
                 c.Render();
-                // The target is cleared so the camera draws to the screen again afterwards.
-                c.targetTexture = null;
+                // The camera's own target comes back, so it draws where it did before.
+                c.targetTexture = target;
             }
 
             RenderTexture.active = null;
@@ -176,14 +177,14 @@ namespace Blaze.UI
             if (mIterationTimes > MaxIteration) return;
             mIterationTimes++;
 
-            if(mRenderTexture.IsCreated())
-                mRenderTexture.DiscardContents();
             if (mTempTexture.IsCreated())
                 mTempTexture.DiscardContents();
 
             // The copy goes through the temporary texture because a blit cannot read from and
-            // write to the same texture.
+            // write to the same texture; each is discarded only when it is about to be written.
             Graphics.Blit(mRenderTexture, mTempTexture);
+            if(mRenderTexture.IsCreated())
+                mRenderTexture.DiscardContents();
             Graphics.Blit(mTempTexture, mRenderTexture, mMaterial);
 
             mLastUpdateTime = Time.realtimeSinceStartup;

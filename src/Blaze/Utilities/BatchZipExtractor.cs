@@ -79,6 +79,10 @@ namespace Blaze.Utilities
 			}catch(Exception e){
 				LastError = e.Message;
 			}finally{
+				// Archives left unextracted by a failure are closed too.
+				foreach(var task in mTasks){
+					task.From.Dispose();
+				}
 				// IsDone is set even on failure, so callers must check LastError.
 				IsDone = true;
 			}

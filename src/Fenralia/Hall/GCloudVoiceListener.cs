@@ -129,7 +129,7 @@ namespace Fenralia.Hall {
 
         private void onRoomMemberVoice(string roomname, int member, int status) {
             MainThreadFiber.Execute(() => {
-                mSdkInterface.Get<LuaFunction>("GCloudVoice_RoomMemberVoice").Action(mSdkInterface, roomname, roomname, member, status);
+                mSdkInterface.Get<LuaFunction>("GCloudVoice_RoomMemberVoice").Action(mSdkInterface, roomname, member, status);
             });
         }
 

@@ -112,7 +112,7 @@ namespace Fenralia.Hall
         public string Name { get; private set; }
 
         /// <summary>
-        /// Stops the tick before raising Disposed; Require fails from here on.
+        /// Stops the tick before raising Disposed, then closes the LuaEnv; Require fails from here on.
         /// </summary>
         public void Dispose()
         {
@@ -125,6 +125,7 @@ namespace Fenralia.Hall
             {
                 Disposed(this, EventArgs.Empty);
             }
+            Env.Dispose();
         }
 
         public object[] DoString(string script)

@@ -91,9 +91,16 @@ namespace Fenralia.Sdk
 
 		private void Awake()
 		{
-			// Each component creates its own Android SdkImp, whose Initialize must run before the
-			// other methods.
-			mSdkImp = new Sdk.Android.SdkImp();
+			// Each component creates its own SdkImp: on Android the Java one, whose Initialize must
+			// run before the other methods; elsewhere the editor one, which only logs.
+			if (Application.platform == RuntimePlatform.Android)
+			{
+				mSdkImp = new Sdk.Android.SdkImp();
+			}
+			else
+			{
+				mSdkImp = new Sdk.EditorOnly.SdkImp();
+			}
 		}
 	}
 }

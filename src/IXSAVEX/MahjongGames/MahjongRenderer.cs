@@ -101,6 +101,15 @@ namespace IXSAVEX.MahjongGames
             mTransform = transform;
         }
 
+        private void OnDestroy()
+        {
+            // Immediate, since this also runs in edit mode.
+            if (mStandaloneMaterial != null)
+            {
+                DestroyImmediate(mStandaloneMaterial);
+            }
+        }
+
         private void onTintColorChanged()
         {
             if (shouldResetTint())

@@ -44,6 +44,15 @@ namespace IXSAVEX.MahjongGames
             mSecondary = transform.GetChild(0);
         }
 
+        private void OnDestroy()
+        {
+            // Immediate, since this also runs in edit mode.
+            if (mMaterial != null)
+            {
+                DestroyImmediate(mMaterial);
+            }
+        }
+
         private bool checkIsDirty()
         {
             // Both last positions start at zero, so the first Update writes unless both lights sit
