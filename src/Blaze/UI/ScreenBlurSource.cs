@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Blaze.UI
 {
-    [SingletonAttribute]
+    [Singleton]
     public class ScreenBlurSource : MonoBehaviour
     {
         private bool mIsInitialized = false;

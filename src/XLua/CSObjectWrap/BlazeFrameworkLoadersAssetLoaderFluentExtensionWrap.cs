@@ -20,11 +20,11 @@ namespace XLua.CSObjectWrap
 
             // The 1 reserves one class-table slot, used by the New entry below.
             Utils.BeginClassRegister(type, L, __CreateInstance, 1, 0, 0);
-            Utils.RegisterFunc(L, -4, "New", __CreateInstance);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "New", __CreateInstance);
             Utils.EndClassRegister(type, L, translator);
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int __CreateInstance(IntPtr L)
         {
             return LuaAPI.luaL_error(L, "Blaze.Framework.Loaders.AssetLoaderFluentExtension does not have a constructor!");

@@ -20,20 +20,20 @@ namespace XLua.CSObjectWrap
             // The counts 7, 1, 1 must match the class functions plus Locker, the one getter and
             // the one setter registered below; update them together.
             Utils.BeginClassRegister(type, L, __CreateInstance, 7, 1, 1);
-            Utils.RegisterFunc(L, -4, "New", __CreateInstance);
-            Utils.RegisterFunc(L, -4, "CleanupAll", _m_CleanupAll_xlua_st_);
-            Utils.RegisterFunc(L, -4, "Create", _m_Create_xlua_st_);
-            Utils.RegisterFunc(L, -4, "Get", _m_Get_xlua_st_);
-            Utils.RegisterFunc(L, -4, "Initialize", _m_Initialize_xlua_st_);
-            Utils.RegisterFunc(L, -4, "Put", _m_Put_xlua_st_);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "New", __CreateInstance);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "CleanupAll", _m_CleanupAll_xlua_st_);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "Create", _m_Create_xlua_st_);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "Get", _m_Get_xlua_st_);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "Initialize", _m_Initialize_xlua_st_);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "Put", _m_Put_xlua_st_);
             // Lua gets the same lock object the pool uses, not a copy.
-            Utils.RegisterObject(L, translator, -4, "Locker", Blaze.Framework.Loaders.AssetLoaderPool.Locker);
-            Utils.RegisterFunc(L, -2, "CleanupInterval", _g_get_CleanupInterval);
-            Utils.RegisterFunc(L, -1, "CleanupInterval", _s_set_CleanupInterval);
+            Utils.RegisterObject(L, translator, Utils.CLS_IDX, "Locker", Blaze.Framework.Loaders.AssetLoaderPool.Locker);
+            Utils.RegisterFunc(L, Utils.CLS_GETTER_IDX, "CleanupInterval", _g_get_CleanupInterval);
+            Utils.RegisterFunc(L, Utils.CLS_SETTER_IDX, "CleanupInterval", _s_set_CleanupInterval);
             Utils.EndClassRegister(type, L, translator);
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int __CreateInstance(IntPtr L)
         {
             try
@@ -55,7 +55,7 @@ namespace XLua.CSObjectWrap
             return LuaAPI.luaL_error(L, "invalid arguments to Blaze.Framework.Loaders.AssetLoaderPool constructor!");
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _m_CleanupAll_xlua_st_(IntPtr L)
         {
             try
@@ -69,7 +69,7 @@ namespace XLua.CSObjectWrap
             }
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _m_Create_xlua_st_(IntPtr L)
         {
             try
@@ -90,7 +90,7 @@ namespace XLua.CSObjectWrap
             }
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _m_Get_xlua_st_(IntPtr L)
         {
             try
@@ -110,7 +110,7 @@ namespace XLua.CSObjectWrap
             }
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _m_Initialize_xlua_st_(IntPtr L)
         {
             try
@@ -124,7 +124,7 @@ namespace XLua.CSObjectWrap
             }
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _m_Put_xlua_st_(IntPtr L)
         {
             try
@@ -142,7 +142,7 @@ namespace XLua.CSObjectWrap
             }
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _g_get_CleanupInterval(IntPtr L)
         {
             try
@@ -156,7 +156,7 @@ namespace XLua.CSObjectWrap
             return 1;
         }
 
-        [MonoPInvokeCallbackAttribute(typeof(lua_CSFunction))]
+        [MonoPInvokeCallback(typeof(lua_CSFunction))]
         private static int _s_set_CleanupInterval(IntPtr L)
         {
             try

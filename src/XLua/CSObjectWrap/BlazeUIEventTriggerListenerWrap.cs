@@ -10,51 +10,46 @@ namespace XLua.CSObjectWrap
     /// </summary>
     public class BlazeUIEventTriggerListenerWrap
     {
-        public BlazeUIEventTriggerListenerWrap()
-        {
-        }
         public static void __Register(System.IntPtr L)
         {
-            ObjectTranslator objectTranslator;
-            objectTranslator = ObjectTranslatorPool.Instance.Find(L);
-            System.Type type;
-            type = typeof(Blaze.UI.EventTriggerListener);
+            ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+            System.Type type = typeof(Blaze.UI.EventTriggerListener);
             // The counts must match the registrations that follow: 0 methods, 0 events, 17
             // getters, 0 setters. Adding or removing a RegisterFunc below without updating these
             // numbers leaves the Lua tables sized wrongly.
-            Utils.BeginObjectRegister(type, L, objectTranslator, 0, 0, 17, 0, -1);
-            // Index -2 is the getter table opened by BeginObjectRegister, so indexing an instance
+            Utils.BeginObjectRegister(type, L, translator, 0, 0, 17, 0, -1);
+            // GETTER_IDX is the getter table opened by BeginObjectRegister, so indexing an instance
             // with this name calls the function instead of returning a method.
-            Utils.RegisterFunc(L, -2, "Scroll", (XLua.LuaDLL.lua_CSFunction)_g_get_Scroll);
-            Utils.RegisterFunc(L, -2, "Select", (XLua.LuaDLL.lua_CSFunction)_g_get_Select);
-            Utils.RegisterFunc(L, -2, "UpdateSelected", (XLua.LuaDLL.lua_CSFunction)_g_get_UpdateSelected);
-            Utils.RegisterFunc(L, -2, "Cancel", (XLua.LuaDLL.lua_CSFunction)_g_get_Cancel);
-            Utils.RegisterFunc(L, -2, "Deselect", (XLua.LuaDLL.lua_CSFunction)_g_get_Deselect);
-            Utils.RegisterFunc(L, -2, "Submit", (XLua.LuaDLL.lua_CSFunction)_g_get_Submit);
-            Utils.RegisterFunc(L, -2, "PointerClick", (XLua.LuaDLL.lua_CSFunction)_g_get_PointerClick);
-            Utils.RegisterFunc(L, -2, "PointerDown", (XLua.LuaDLL.lua_CSFunction)_g_get_PointerDown);
-            Utils.RegisterFunc(L, -2, "PointerEnter", (XLua.LuaDLL.lua_CSFunction)_g_get_PointerEnter);
-            Utils.RegisterFunc(L, -2, "PointerExit", (XLua.LuaDLL.lua_CSFunction)_g_get_PointerExit);
-            Utils.RegisterFunc(L, -2, "PointerUp", (XLua.LuaDLL.lua_CSFunction)_g_get_PointerUp);
-            Utils.RegisterFunc(L, -2, "Move", (XLua.LuaDLL.lua_CSFunction)_g_get_Move);
-            Utils.RegisterFunc(L, -2, "InitializePotentialDrag", (XLua.LuaDLL.lua_CSFunction)_g_get_InitializePotentialDrag);
-            Utils.RegisterFunc(L, -2, "Drag", (XLua.LuaDLL.lua_CSFunction)_g_get_Drag);
-            Utils.RegisterFunc(L, -2, "EndDrag", (XLua.LuaDLL.lua_CSFunction)_g_get_EndDrag);
-            Utils.RegisterFunc(L, -2, "BeginDrag", (XLua.LuaDLL.lua_CSFunction)_g_get_BeginDrag);
-            Utils.RegisterFunc(L, -2, "Drop", (XLua.LuaDLL.lua_CSFunction)_g_get_Drop);
-            Utils.EndObjectRegister(type, L, objectTranslator, null, null, null, null, null);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Scroll", _g_get_Scroll);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Select", _g_get_Select);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "UpdateSelected", _g_get_UpdateSelected);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Cancel", _g_get_Cancel);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Deselect", _g_get_Deselect);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Submit", _g_get_Submit);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "PointerClick", _g_get_PointerClick);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "PointerDown", _g_get_PointerDown);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "PointerEnter", _g_get_PointerEnter);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "PointerExit", _g_get_PointerExit);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "PointerUp", _g_get_PointerUp);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Move", _g_get_Move);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "InitializePotentialDrag", _g_get_InitializePotentialDrag);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Drag", _g_get_Drag);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "EndDrag", _g_get_EndDrag);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "BeginDrag", _g_get_BeginDrag);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "Drop", _g_get_Drop);
+            Utils.EndObjectRegister(type, L, translator, null, null, null, null, null);
 
             // The count of 2 covers the two class-level functions, New and Get. It has to change
-            // together with the RegisterFunc calls at index -4.
+            // together with the RegisterFunc calls at CLS_IDX.
             Utils.BeginClassRegister(type, L, __CreateInstance, 2, 0, 0);
-            Utils.RegisterFunc(L, -4, "New", __CreateInstance);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "New", __CreateInstance);
             // Get is the static entry point for attaching to a scene object, and is the way to
             // obtain a listener bound to a GameObject.
-            Utils.RegisterFunc(L, -4, "Get", _m_Get_xlua_st_);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "Get", _m_Get_xlua_st_);
             
             
             
-            Utils.EndClassRegister(type, L, objectTranslator);
+            Utils.EndClassRegister(type, L, translator);
         }
         [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
         static int __CreateInstance(System.IntPtr L)

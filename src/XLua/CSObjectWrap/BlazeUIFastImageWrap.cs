@@ -9,40 +9,35 @@ namespace XLua.CSObjectWrap
     /// </summary>
     public class BlazeUIFastImageWrap
     {
-        public BlazeUIFastImageWrap()
-        {
-        }
         public static void __Register(System.IntPtr L)
         {
-            ObjectTranslator objectTranslator;
-            objectTranslator = ObjectTranslatorPool.Instance.Find(L);
-            System.Type type;
-            type = typeof(Blaze.UI.FastImage);
+            ObjectTranslator translator = ObjectTranslatorPool.Instance.Find(L);
+            System.Type type = typeof(Blaze.UI.FastImage);
             // The counts must match the registrations: 6 getters and 5 setters. defaultMaterial
             // has a getter only, so it is read-only from Lua.
-            Utils.BeginObjectRegister(type, L, objectTranslator, 0, 0, 6, 5, -1);
-            Utils.RegisterFunc(L, -2, "defaultMaterial", (XLua.LuaDLL.lua_CSFunction)_g_get_defaultMaterial);
-            Utils.RegisterFunc(L, -2, "material", (XLua.LuaDLL.lua_CSFunction)_g_get_material);
-            Utils.RegisterFunc(L, -2, "IsAlphaSplitEnabled", (XLua.LuaDLL.lua_CSFunction)_g_get_IsAlphaSplitEnabled);
-            Utils.RegisterFunc(L, -2, "IsAutoETC1Enabled", (XLua.LuaDLL.lua_CSFunction)_g_get_IsAutoETC1Enabled);
-            Utils.RegisterFunc(L, -2, "IsMaskEnabled", (XLua.LuaDLL.lua_CSFunction)_g_get_IsMaskEnabled);
-            Utils.RegisterFunc(L, -2, "IsPolygonEnabled", (XLua.LuaDLL.lua_CSFunction)_g_get_IsPolygonEnabled);
-            // Index -1 is the setter table. The names here must also appear among the getters
+            Utils.BeginObjectRegister(type, L, translator, 0, 0, 6, 5, -1);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "defaultMaterial", _g_get_defaultMaterial);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "material", _g_get_material);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "IsAlphaSplitEnabled", _g_get_IsAlphaSplitEnabled);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "IsAutoETC1Enabled", _g_get_IsAutoETC1Enabled);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "IsMaskEnabled", _g_get_IsMaskEnabled);
+            Utils.RegisterFunc(L, Utils.GETTER_IDX, "IsPolygonEnabled", _g_get_IsPolygonEnabled);
+            // SETTER_IDX is the setter table. The names here must also appear among the getters
             // above to be readable as well as writable.
-            Utils.RegisterFunc(L, -1, "material", (XLua.LuaDLL.lua_CSFunction)_s_set_material);
-            Utils.RegisterFunc(L, -1, "IsAlphaSplitEnabled", (XLua.LuaDLL.lua_CSFunction)_s_set_IsAlphaSplitEnabled);
-            Utils.RegisterFunc(L, -1, "IsAutoETC1Enabled", (XLua.LuaDLL.lua_CSFunction)_s_set_IsAutoETC1Enabled);
-            Utils.RegisterFunc(L, -1, "IsMaskEnabled", (XLua.LuaDLL.lua_CSFunction)_s_set_IsMaskEnabled);
-            Utils.RegisterFunc(L, -1, "IsPolygonEnabled", (XLua.LuaDLL.lua_CSFunction)_s_set_IsPolygonEnabled);
-            Utils.EndObjectRegister(type, L, objectTranslator, null, null, null, null, null);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "material", _s_set_material);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "IsAlphaSplitEnabled", _s_set_IsAlphaSplitEnabled);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "IsAutoETC1Enabled", _s_set_IsAutoETC1Enabled);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "IsMaskEnabled", _s_set_IsMaskEnabled);
+            Utils.RegisterFunc(L, Utils.SETTER_IDX, "IsPolygonEnabled", _s_set_IsPolygonEnabled);
+            Utils.EndObjectRegister(type, L, translator, null, null, null, null, null);
 
             // The class table holds only New, which always raises an error, so the count is 1.
             Utils.BeginClassRegister(type, L, __CreateInstance, 1, 0, 0);
-            Utils.RegisterFunc(L, -4, "New", __CreateInstance);
+            Utils.RegisterFunc(L, Utils.CLS_IDX, "New", __CreateInstance);
             
             
             
-            Utils.EndClassRegister(type, L, objectTranslator);
+            Utils.EndClassRegister(type, L, translator);
         }
 
         [MonoPInvokeCallback(typeof(XLua.LuaDLL.lua_CSFunction))]
