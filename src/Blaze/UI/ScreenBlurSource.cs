@@ -37,7 +37,7 @@ namespace Blaze.UI
         /// Minimum seconds between blur passes; e.g. a rate of 30 gives about 0.033 s, and zero or
         /// less stops timed passes.
         /// </summary>
-        private float minUpdateCircle
+        private float minUpdateInterval
         {
             get
             {
@@ -193,7 +193,7 @@ namespace Blaze.UI
         private void Update()
         {
             var time = Time.realtimeSinceStartup;
-            if (time - mLastUpdateTime >= minUpdateCircle)
+            if (time - mLastUpdateTime >= minUpdateInterval)
             {
                 progressiveBlur();
             }

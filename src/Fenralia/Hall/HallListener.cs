@@ -30,7 +30,7 @@ namespace Fenralia.Hall
 
         #region Instance Fields
 
-        private LuaFunction mProgressAction;
+        private LuaFunction mFromHallHandler;
 
         private LuaTable mSdkInterface;
 
@@ -47,7 +47,7 @@ namespace Fenralia.Hall
         public void Clear()
         {
             mSdkInterface = null;
-            mProgressAction = null;
+            mFromHallHandler = null;
         }
 
         public void FromHall(string json)
@@ -66,7 +66,7 @@ namespace Fenralia.Hall
         {
             mSdkInterface = sdkInterface;
             // Called with the table as the first argument, as a Lua method.
-            mProgressAction = mSdkInterface.Get<LuaFunction>("FenraliaHall_FromHall");
+            mFromHallHandler = mSdkInterface.Get<LuaFunction>("FenraliaHall_FromHall");
 
             perform();
         }
@@ -90,7 +90,7 @@ namespace Fenralia.Hall
                 {
                     // A message whose handler throws is logged and dropped; the remaining messages
                     // still run.
-                    mProgressAction.Call(mSdkInterface, msg);
+                    mFromHallHandler.Call(mSdkInterface, msg);
                 }
                 catch (Exception ex)
                 {
