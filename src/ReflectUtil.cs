@@ -34,21 +34,18 @@ public static class ReflectUtil
     public static object MakeList(Type elementType)
     {
         // MakeList(typeof(int)) yields an empty List<int>.
-        var obj = Activator.CreateInstance(_listType.MakeGenericType(elementType));
-        return obj;
+        return Activator.CreateInstance(_listType.MakeGenericType(elementType));
     }
 
     public static object MakeDictionary(Type keyType, Type valueType)
     {
-        var obj = Activator.CreateInstance(_dictionaryType.MakeGenericType(keyType, valueType));
-        return obj;
+        return Activator.CreateInstance(_dictionaryType.MakeGenericType(keyType, valueType));
     }
 
     public static object MakeEnum(Type type, string value)
     {
         // Case-sensitive. Numeric strings parse even when no member has that value, e.g. "7".
-        var obj = Enum.Parse(type, value);
-        return obj;
+        return Enum.Parse(type, value);
     }
 
     public static void SetField(object instance, string fieldName, object value)
@@ -93,14 +90,14 @@ public static class ReflectUtil
 
     public static object[] ChangeTypes(Type[] types, object[] values)
     {
-        var objArray = new object[values.Length];
+        var converted = new object[values.Length];
         for (var i = 0; i < values.Length; i++)
         {
             // Each value must be IConvertible to its target, e.g. "12" to int gives 12. types must
             // be at least as long as values.
-            objArray[i] = Convert.ChangeType(values[i], types[i]);
+            converted[i] = Convert.ChangeType(values[i], types[i]);
         }
-        return objArray;
+        return converted;
     }
 
     public static object Invoke(Type type, object instance, string methodName, Type[] argTypes, object[] args)

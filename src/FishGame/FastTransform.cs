@@ -1,18 +1,17 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FishGame;
 
 namespace FishGame
 {
 	#region description
 	//矩阵批量渲染用
 	#endregion
+	/// <summary>
+	/// Holds up to maxcount transforms and uploads their world matrices as one array to the
+	/// material's _WorldMatrices. Update overruns the array if more than maxcount are added.
+	/// </summary>
 	public class FastTransform
 	{
-		/// <summary>
-		/// Holds up to maxcount transforms and uploads their world matrices as one array to the
-		/// material's _WorldMatrices. Update overruns the array if more than maxcount are added.
-		/// </summary>
 		private Material _theMaterial;
 		private int _maxCount;
 		private Matrix4x4[] _worldM;

@@ -20,7 +20,7 @@ namespace Blaze.UI
                 if (!Application.isPlaying)
                     return null;
 
-                return Blaze.UI.ScreenBlurSource.Instance.BlurredScreen;
+                return ScreenBlurSource.Instance.BlurredScreen;
             }
         }
 
@@ -34,7 +34,7 @@ namespace Blaze.UI
             {
                 var canvas = this.canvas.rootCanvas;
                 canvas.enabled = false;
-                Blaze.UI.ScreenBlurSource.Instance.Capture();
+                ScreenBlurSource.Instance.Capture();
                 canvas.enabled = true;
             }
 

@@ -18,8 +18,7 @@ namespace Blaze.UI
         /// </summary>
         public static UIBehaviourEventListener Get(GameObject gameObject)
         {
-            UIBehaviourEventListener listener = gameObject.GetOrAddComponent<UIBehaviourEventListener>();
-            return listener;
+            return gameObject.GetOrAddComponent<UIBehaviourEventListener>();
         }
         //-------------BELOW calls from UnityEngine---------------
 

@@ -58,7 +58,7 @@ namespace UnityEngine.UI
             base.Awake();
             directionSign = 1;
 
-            var grid = ((Component)content).GetComponent<GridLayoutGroup>();
+            var grid = content.GetComponent<GridLayoutGroup>();
             // Only FixedRowCount grids are supported. Other constraints are logged as errors but
             // the component keeps running.
             if (grid != null && grid.constraint != GridLayoutGroup.Constraint.FixedRowCount)

@@ -22,8 +22,7 @@ namespace Blaze.Framework.UI
         {
             // Order is set after construction, so the base group's Order is assigned only once the
             // group object is parented.
-            var group = new RectTransformLayerGroup(mCachedRoot, name) {Order = order};
-            return group;
+            return new RectTransformLayerGroup(mCachedRoot, name) {Order = order};
         }
     }
 }
