@@ -15,7 +15,7 @@ using Xunit;
 using Animation = UnityEngine.Animation;
 using Object = UnityEngine.Object;
 
-/// <summary>The jobs of issue 3 that need only the stand-in engine.</summary>
+/// <summary>The jobs that need only the stand-in engine.</summary>
 public class EngineJobsTests
 {
     private static RectTransformLayer[] layers(UILayerGroup group, params string[] names)
